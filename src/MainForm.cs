@@ -57,10 +57,10 @@ namespace MessageBeeper
 		}
 		
 		private void setVisibleItems(UserType userType) {
-			// CodeBase is a file URI; stripping "file:\" leaves the directory path the sound files
-			// are read from.
-			var path1 = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-			path1 = path1.Replace("file:\\","") + "\\";
+			// CodeBase is a file URI; its local path gives the program's folder, where the sound
+			// files are read from.
+			var path1 = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
+			path1 = path1 + Path.DirectorySeparatorChar;
 			String sndName = "play_short.wav";
 			// Layout is reset first so the relative shifts below apply to default positions, not
 			// to ones already shifted by an earlier login.
