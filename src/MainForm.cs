@@ -214,6 +214,9 @@ namespace MessageBeeper
 		void ToolStripQuitClick(object sender, EventArgs e)
 		{
 			reallyClose = true;
+			// Mono's NotifyIcon stays out of the components container; left to its finalizer it
+			// blocks the exit.
+			trayIcon.Dispose();
 			Application.Exit();
 		}
 		
