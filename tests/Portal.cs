@@ -32,7 +32,7 @@ namespace MessageBeeper.Tests
 			File.Delete(MainFuncs.getSettingsPath());
 		}
 		
-		/// <summary>Writes the stand-in's data: one user of each type, the counts on kyiv_rda and reader.</summary>
+		/// <summary>Writes the stand-in's data: one user of each type; feedback counts go to kyiv_rda and reader, social counts to kyiv_rda and central.</summary>
 		public void WriteData(string version, int feedback, int social)
 		{
 			File.WriteAllText(dataFile,
