@@ -31,14 +31,14 @@ namespace MessageBeeper
 			hash.Add("type", "getActualVersion");
 			string field = ExtProtocol.encode(hash);
 			
-			string request = requestAddr+"?data="+field;
+			string request = requestAddr+"?data="+Uri.EscapeDataString(field);
 
 			Dictionary<string, string> responceData = parsedResponce(request);
 			
 			string curVersion = ExtProtocol.getValue(responceData, "version");
 			
-			int version = checked((int)(Double.Parse(this.version, CultureInfo.InvariantCulture)*100));
-			int serverVersion = checked((int)(Double.Parse(curVersion, CultureInfo.InvariantCulture)*100));
+			int version = checked((int)Math.Round(Double.Parse(this.version, CultureInfo.InvariantCulture)*100));
+			int serverVersion = checked((int)Math.Round(Double.Parse(curVersion, CultureInfo.InvariantCulture)*100));
 			
 			doCheck = serverVersion > version;
 			
@@ -68,7 +68,7 @@ namespace MessageBeeper
 			hash.Add("login", login);
 			string field = ExtProtocol.encode(hash);
 			
-			string request = requestAddr+"?data="+field;
+			string request = requestAddr+"?data="+Uri.EscapeDataString(field);
 			
 			Dictionary<string, string> responceData = parsedResponce(request);
 			
@@ -108,7 +108,7 @@ namespace MessageBeeper
 			hash.Add("login", login);
 			
 			string field = ExtProtocol.encode(hash);
-			string request = requestAddr+"?data="+field;
+			string request = requestAddr+"?data="+Uri.EscapeDataString(field);
 
 			Dictionary<string, string> responceData = parsedResponce(request);
 			
@@ -134,9 +134,10 @@ namespace MessageBeeper
 		{
 			WebClient webClient = new WebClient();
 			webClient.Headers.Add("user-agent", "Mozilla/4.0 (.NET CLR 2.0.3705; Login: "+login+", version: "+version+")");
+			Stream requestStream = null;
 			
 			try{
-				Stream requestStream = webClient.OpenRead(url);
+				requestStream = webClient.OpenRead(url);
 				StreamReader sr = new StreamReader(requestStream);
 				
 				string pageText = sr.ReadToEnd();
@@ -152,6 +153,11 @@ namespace MessageBeeper
 			catch (Exception e){
 				HelpFuncs.logException(e);
 				throw new Exception("Помилка отримання даних від сайту!");
+			}
+			finally {
+				if (requestStream != null)
+					requestStream.Close();
+				webClient.Dispose();
 			}
 		}
 		

@@ -121,9 +121,13 @@ namespace MessageBeeper
 		}
 		
 		private bool LoginSaveFunc(String loginName) {
-			// The login is set before validation, so a rejected login still stays on the checker.
+			// The login is set for validation; a rejected one gives way to the login before it,
+			// checked again for its user type.
+			var oldLogin = checker.Login;
 			checker.Login = loginName;
 			if (!checker.checkLogin()) {
+				checker.Login = oldLogin;
+				checker.checkLogin();
 				return false;
 			}
 			var data = new List<String>(1);

@@ -3,16 +3,17 @@
 
 Usage: python3 portal.py PORT [DATA_FILE]   (DATA_FILE defaults to portal_data.txt beside it)
 
-It answers GET requests whose `data` field is ExtProtocol's wire format (base64 of UTF-8
-"key:value;" pairs with ':' and ';' escaped as %%A and %%B), with a body in the same format.
-The data file is read anew on every request, so a count changed while the program runs
-reaches it. Point the program at it with http_proxy=http://127.0.0.1:PORT.
+It answers GET requests whose `data` field, URL-decoded as a query string is ('+' a space),
+is ExtProtocol's wire format (base64 of UTF-8 "key:value;" pairs with ':' and ';' escaped as
+%%A and %%B), with a body in the same format. The data file is read anew on every request, so
+a count changed while the program runs reaches it. Point the program at it with
+http_proxy=http://127.0.0.1:PORT.
 """
 import base64
 import os
 import sys
 from http.server import BaseHTTPRequestHandler, HTTPServer
-from urllib.parse import unquote, urlsplit
+from urllib.parse import unquote_plus, urlsplit
 
 DATA_FILE = os.path.join(os.path.dirname(os.path.abspath(__file__)), "portal_data.txt")
 
@@ -71,7 +72,7 @@ class Handler(BaseHTTPRequestHandler):
         query = urlsplit(self.path).query
         params = dict(p.partition("=")[::2] for p in query.split("&"))
         try:
-            body = encode(answer(decode(unquote(params.get("data", ""))))).encode("ascii")
+            body = encode(answer(decode(unquote_plus(params.get("data", ""))))).encode("ascii")
             self.send_response(200)
         except Exception as e:
             body = str(e).encode("utf-8")

@@ -34,6 +34,10 @@ namespace MessageBeeper.Tests
 			
 			Assert.Equal(2, result.FeedbackCount);
 			Assert.Equal(5, result.SocialCount);
+			
+			// This login's request holds '+' in its base64, which a query string reads as a space.
+			checker.Login = "полтава";
+			Assert.Equal(2, checker.doCheck().FeedbackCount);
 		}
 		
 		[Fact]

@@ -32,7 +32,7 @@ namespace MessageBeeper.Tests
 			File.Delete(MainFuncs.getSettingsPath());
 		}
 		
-		/// <summary>Writes the stand-in's data: one user of each type; feedback counts go to kyiv_rda and reader, social counts to kyiv_rda and central.</summary>
+		/// <summary>Writes the stand-in's data: one user of each type and the Cyrillic полтава, of type rda; feedback counts go to kyiv_rda, полтава and reader, social counts to kyiv_rda, полтава and central.</summary>
 		public void WriteData(string version, int feedback, int social)
 		{
 			File.WriteAllText(dataFile,
@@ -40,6 +40,7 @@ namespace MessageBeeper.Tests
 				+ "downloadLink=http://records-hub.example/download.zip\n"
 				+ "changes=Перша зміна\nchanges=Друга зміна\n"
 				+ "user=kyiv_rda rda " + feedback + " " + social + "\n"
+				+ "user=полтава rda " + feedback + " " + social + "\n"
 				+ "user=central admin 0 " + social + "\n"
 				+ "user=reader org " + feedback + " 0\n");
 		}
