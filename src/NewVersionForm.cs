@@ -7,12 +7,12 @@ namespace MessageBeeper
 	public class NewVersionForm : Form
 	{
 		private Label lblTitle;
-		private Button bntCancel;
+		private Button btnCancel;
 		private Label lblChanges;
-		private Label label3;
+		private Label lblChangesText;
 		private Button btnDownload;
 		private Label lblVersion;
-		private Label label1;
+		private Label lblVersionText;
 		
 		private string downloadLink = "";
 		private System.ComponentModel.IContainer components = null;
@@ -35,7 +35,7 @@ namespace MessageBeeper
 			this.BringToFront();
 		}
 		
-		void BntCancelClick(object sender, EventArgs e)
+		void BtnCancelClick(object sender, EventArgs e)
 		{
 			Close();
 		}
@@ -65,23 +65,23 @@ namespace MessageBeeper
 		
 		private void InitializeComponent()
 		{
-			this.label1 = new System.Windows.Forms.Label();
+			this.lblVersionText = new System.Windows.Forms.Label();
 			this.lblVersion = new System.Windows.Forms.Label();
 			this.btnDownload = new System.Windows.Forms.Button();
-			this.label3 = new System.Windows.Forms.Label();
+			this.lblChangesText = new System.Windows.Forms.Label();
 			this.lblChanges = new System.Windows.Forms.Label();
-			this.bntCancel = new System.Windows.Forms.Button();
+			this.btnCancel = new System.Windows.Forms.Button();
 			this.lblTitle = new System.Windows.Forms.Label();
 			this.SuspendLayout();
 			// 
-			// label1
+			// lblVersionText
 			// 
-			this.label1.AutoSize = true;
-			this.label1.Location = new System.Drawing.Point(12, 38);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(43, 13);
-			this.label1.TabIndex = 0;
-			this.label1.Text = "Версія:";
+			this.lblVersionText.AutoSize = true;
+			this.lblVersionText.Location = new System.Drawing.Point(12, 38);
+			this.lblVersionText.Name = "lblVersionText";
+			this.lblVersionText.Size = new System.Drawing.Size(43, 13);
+			this.lblVersionText.TabIndex = 0;
+			this.lblVersionText.Text = "Версія:";
 			// 
 			// lblVersion
 			// 
@@ -102,14 +102,14 @@ namespace MessageBeeper
 			this.btnDownload.UseVisualStyleBackColor = true;
 			this.btnDownload.Click += new System.EventHandler(this.BtnDownloadClick);
 			// 
-			// label3
+			// lblChangesText
 			// 
-			this.label3.AutoSize = true;
-			this.label3.Location = new System.Drawing.Point(12, 61);
-			this.label3.Name = "label3";
-			this.label3.Size = new System.Drawing.Size(82, 13);
-			this.label3.TabIndex = 3;
-			this.label3.Text = "Важливі зміни:";
+			this.lblChangesText.AutoSize = true;
+			this.lblChangesText.Location = new System.Drawing.Point(12, 61);
+			this.lblChangesText.Name = "lblChangesText";
+			this.lblChangesText.Size = new System.Drawing.Size(82, 13);
+			this.lblChangesText.TabIndex = 3;
+			this.lblChangesText.Text = "Важливі зміни:";
 			// 
 			// lblChanges
 			// 
@@ -120,15 +120,15 @@ namespace MessageBeeper
 			this.lblChanges.TabIndex = 4;
 			this.lblChanges.Text = "Зміни відсутні";
 			// 
-			// bntCancel
+			// btnCancel
 			// 
-			this.bntCancel.Location = new System.Drawing.Point(147, 95);
-			this.bntCancel.Name = "bntCancel";
-			this.bntCancel.Size = new System.Drawing.Size(81, 23);
-			this.bntCancel.TabIndex = 5;
-			this.bntCancel.Text = "Відміна";
-			this.bntCancel.UseVisualStyleBackColor = true;
-			this.bntCancel.Click += new System.EventHandler(this.BntCancelClick);
+			this.btnCancel.Location = new System.Drawing.Point(147, 95);
+			this.btnCancel.Name = "btnCancel";
+			this.btnCancel.Size = new System.Drawing.Size(81, 23);
+			this.btnCancel.TabIndex = 5;
+			this.btnCancel.Text = "Відміна";
+			this.btnCancel.UseVisualStyleBackColor = true;
+			this.btnCancel.Click += new System.EventHandler(this.BtnCancelClick);
 			// 
 			// lblTitle
 			// 
@@ -146,12 +146,12 @@ namespace MessageBeeper
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new System.Drawing.Size(284, 129);
 			this.Controls.Add(this.lblTitle);
-			this.Controls.Add(this.bntCancel);
+			this.Controls.Add(this.btnCancel);
 			this.Controls.Add(this.lblChanges);
-			this.Controls.Add(this.label3);
+			this.Controls.Add(this.lblChangesText);
 			this.Controls.Add(this.btnDownload);
 			this.Controls.Add(this.lblVersion);
-			this.Controls.Add(this.label1);
+			this.Controls.Add(this.lblVersionText);
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
 			this.Name = "NewVersionForm";
