@@ -59,8 +59,8 @@ namespace MessageBeeper
 		private void setVisibleItems(UserType userType) {
 			// CodeBase is a file URI; its local path gives the program's folder, where the sound
 			// files are read from.
-			var path1 = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
-			path1 = path1 + Path.DirectorySeparatorChar;
+			var programFolder = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
+			programFolder = programFolder + Path.DirectorySeparatorChar;
 			String sndName = "play_short.wav";
 			// Layout is reset first so the relative shifts below apply to default positions, not
 			// to ones already shifted by an earlier login.
@@ -94,15 +94,14 @@ namespace MessageBeeper
 			}
 			// Sound is chosen per user type: RDA_TRUD gets play.wav, every other type
 			// play_short.wav.
-			simpleSound = new SoundPlayer(path1 + sndName);
+			simpleSound = new SoundPlayer(programFolder + sndName);
 		}
 		
 		private bool updateData()
 		{
 			bool reply = false;
 			CheckResult tempRes = checker.doCheck();
-			UserType LType = checker.UserType;
-			if (UserType.NULL == LType) {
+			if (UserType.NULL == checker.UserType) {
 				throw new Exception("Не заданий тип користувача!");
 			}
 			// Only an increase in either count signals new messages; a drop or equal count updates
@@ -132,14 +131,14 @@ namespace MessageBeeper
 			}
 			var data = new List<String>(1);
 			data.Add(loginName);
-			var resW = jalrevik.MyFuncs.list_to_file(MainFuncs.getSettingsPath(), data);
-			if (!resW) {
+			var saved = jalrevik.MyFuncs.list_to_file(MainFuncs.getSettingsPath(), data);
+			if (!saved) {
 				MessageBox.Show("Помилка збереження файлу налаштувань!");
 			}
 			// сначала сбросим в нули
 			socialLbl.Text = "0";
 			feedLbl.Text = "0";
-			// установле бы видимость ... а для этого надо знать тип пользователя
+			// установим видимость ... а для этого надо знать тип пользователя
 			setVisibleItems(checker.UserType);
 			return true;
 		}
@@ -192,7 +191,7 @@ namespace MessageBeeper
 			        this.Hide();
 		}	
 
-		void NotifyIcon1MouseDoubleClick(object sender, MouseEventArgs e)
+		void TrayIconMouseDoubleClick(object sender, MouseEventArgs e)
 		{
 			try {
 				base.Show();
@@ -357,7 +356,7 @@ namespace MessageBeeper
 			this.trayIcon.Icon = ((System.Drawing.Icon)(resources.GetObject("trayIcon.Icon")));
 			this.trayIcon.Text = "Повідомлення з архівів";
 			this.trayIcon.Visible = true;
-			this.trayIcon.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.NotifyIcon1MouseDoubleClick);
+			this.trayIcon.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.TrayIconMouseDoubleClick);
 			// 
 			// contextMenuTray
 			// 
