@@ -8,7 +8,7 @@ namespace MessageBeeper
 {
 	/**
 	 * Class that encode and decode things in/out base64
-	 * Clases, що робить операції енкодування та перекодування в/із base64
+	 * Клас, що робить операції енкодування та перекодування в/із base64
 	 */
 	public class ExtProtocol
 	{
@@ -27,16 +27,15 @@ namespace MessageBeeper
 				String recoded = System.Text.Encoding.UTF8.GetString(encodedDataAsBytes);
 				String[] items = recoded.Split(';');
 				foreach (String item in items) {
-					String pairs = item;
-					pairs = pairs.Trim();
-					if (pairs.Length == 0) {
+					String pair = item.Trim();
+					if (pair.Length == 0) {
 						continue;
 					}
 					// Escapes are undone only after splitting on ':' and ';', so escaped
 					// separators never break a pair; the value of encode("a:b" → "x") round-trips
 					// as key "a:b".
-					pairs = pairs.Replace("%%B",";");
-					String[] actual_pair = pairs.Split(':');
+					pair = pair.Replace("%%B",";");
+					String[] actual_pair = pair.Split(':');
 					// Items with no colon or more than one are skipped silently rather than
 					// failing the whole reply.
 					if (actual_pair.Length != 2) {

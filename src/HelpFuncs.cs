@@ -6,7 +6,7 @@ using jalrevik;
 namespace MessageBeeper
 {
 	/** 
-	 * Огульний клас помічника
+	 * Загальний клас помічника
 	 */
 	public class HelpFuncs
 	{

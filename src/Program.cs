@@ -23,8 +23,6 @@ namespace MessageBeeper
 	            	
 	            	mutex.ReleaseMutex();
 	        	}
-	        	else {
-	        	}
         	}
         	catch (Exception exc) {
         		MessageBox.Show(exc.ToString());
